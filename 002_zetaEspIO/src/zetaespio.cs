@@ -23,6 +23,97 @@ namespace zetaEspIO
             return SerialPort.GetPortNames();
         }
         /// <summary>
+        /// open port to ABIT device
+        /// </summary>
+        /// <param name="portName"></param>
+        public void openPort(string portName)
+        {
+            _serialPort = new SerialPort(portName, 115200);
+            _serialPort.NewLine = "\r\n";
+            _serialPort.ReadTimeout = 3000;
+            _serialPort.WriteTimeout = 3000;
+            _serialPort.Open();
+        }
+        public void closePort()
+        {
+            if (_serialPort != null && _serialPort.IsOpen)
+            {
+                _serialPort.Close();
+            }
+        }
+        /// <summary>
+        /// read phone book from ABIT device; null when the reply is not from ABIT device
+        /// </summary>
+        /// <returns>rows in the packData layout</returns>
+        public ArrayList readUserInfo()
+        {
+            ArrayList rows = new ArrayList();
+            ArrayList row = null;
+            _serialPort.DiscardInBuffer();
+            _serialPort.Write(updateTime(DateTime.Now.ToString("yyyyMMddHHmmss")));
+            string line = _serialPort.ReadLine();
+            if (!checkABITDevice(line))
+            {
+                return null;
+            }
+            while (true)
+            {
+                ArrayList result = parserData(line);
+                ArrayList record = (ArrayList)result[0];
+                // An entry may come in several packets: later parts fill the slots they carry.
+                if (record.Count > 0)
+                {
+                    if (row == null)
+                    {
+                        row = record;
+                    }
+                    else
+                    {
+                        for (int i = 1; i < record.Count; i++)
+                        {
+                            if (!"".Equals(record[i]))
+                            {
+                                row[i] = record[i];
+                            }
+                        }
+                    }
+                    if ((int)result[1] == 1) //DataTailFlag
+                    {
+                        rows.Add(row);
+                        row = null;
+                    }
+                }
+                if (checkEndSequence(line))
+                {
+                    break;
+                }
+                line = _serialPort.ReadLine();
+            }
+            return rows;
+        }
+        /// <summary>
+        /// replace phone book of ABIT device
+        /// </summary>
+        /// <param name="rows">rows in the packData layout</param>
+        /// <returns>true when every reply is from ABIT device</returns>
+        public bool writeUserInfo(ArrayList rows)
+        {
+            List<string> lines = new List<string>();
+            lines.Add(deleteUserInfoCmd());
+            lines.Add(deleteRegisterInfoExtCmd());
+            lines.AddRange(packData(rows));
+            bool replyOk = true;
+            foreach (string line in lines)
+            {
+                _serialPort.Write(line);
+                if (!checkABITDevice(_serialPort.ReadLine()))
+                {
+                    replyOk = false;
+                }
+            }
+            return replyOk;
+        }
+        /// <summary>
         /// check string data handsake ok
         /// </summary>
         /// <param name="data"></param>
@@ -399,7 +490,7 @@ namespace zetaEspIO
                     // Name, kana and memo need at least one byte of text. Status needs any
                     // content, and it is always one char. Each accepted item becomes its own
                     // record of type, subtype, length and bytes.
-                    if ((dataString.Length > 1 && (j < 3 || j == 15))
+                    if ((dataString.Length > 0 && (j < 3 || j == 15))
                         || (j > 15 && dataString.Length > 0))
                     {
                         //add to data last 3 record
