@@ -518,7 +518,7 @@ namespace Zeta_user_wpf
 
             // Kana, name and memo errors are read from their labels, which the TextChanged checks
             // fill; an empty label means the field is valid.
-            if (regexTestPhone == true && regexKana.Content == "" && regexName.Content.ToString() == "" && regexMemo.Content.ToString() == "") {
+            if (regexTestPhone == true && regexKana.Content.ToString() == "" && regexName.Content.ToString() == "" && regexMemo.Content.ToString() == "") {
                 //If Name and Kana is empty
                 if (Kana.Text.Length == 0 && Name.Text.Length == 0)
                 {

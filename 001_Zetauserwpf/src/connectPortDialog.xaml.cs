@@ -24,6 +24,10 @@ namespace Zeta_user_wpf
         /// </summary>
         private void LabelContent_Loaded(object sender, RoutedEventArgs e)
         {
+            if (MainWindow.currentLang == "Japanese")
+                labelContent.Content = "ポートを選択してください";
+            else
+                labelContent.Content = "Please choose a port";
             Window win = System.Windows.Application.Current.MainWindow;
             this.Left = win.Left + (win.Width - this.ActualWidth) / 2;
             this.Top = win.Top + (win.Height - this.ActualHeight) / 2;
