@@ -36,13 +36,18 @@ public class ProtocolTests
     }
 
     [Fact]
-    public void OneByteNameAndMemoAreSent()
+    public void OneByteAndOverlongFieldsAreSent()
     {
         ArrayList row = Rows.Entry("A", "", "m", "なし", 0, "1", "OTHER");
         string[] lines = zeta.packData(new ArrayList { row });
 
         Assert.Single(lines);
         Assert.Equal(Rows.Parsed(row), ((ArrayList)zeta.parserData(lines[0].TrimEnd())[0]).ToArray());
+
+        // A memo over the 244 bytes that one packet holds is cut after its last whole character.
+        lines = zeta.packData(new ArrayList { Rows.Entry("A", "", "m" + new string('メ', 150), "なし", 0) });
+        Assert.Equal(2, lines.Length);
+        Assert.Equal("m" + new string('メ', 121), ((ArrayList)zeta.parserData(lines[1].TrimEnd())[0])[15]);
     }
 
     [Fact]
@@ -90,7 +95,10 @@ public class ProtocolTests
             Assert.Equal(5, zeta.convertTypeStringtoByte("EXTENSION"));
             Assert.Equal("携帯電話", zeta.convertInttoTypeString(6));
             string line = zeta.packData(new ArrayList { Rows.Entry("B", "", "", "なし", 0, "2", "HOME") })[0];
-            Assert.Equal("自宅", ((ArrayList)zeta.parserData(line.TrimEnd())[0])[4]);
+            ArrayList parsed = (ArrayList)zeta.parserData(line.TrimEnd())[0];
+            Assert.Equal("自宅", parsed[4]);
+            // A row read back in Japanese packs again as it came.
+            Assert.Equal(line, zeta.packData(new ArrayList { parsed })[0]);
         }
         finally
         {

@@ -251,10 +251,10 @@ namespace zetaEspIO
             if (isLanguageJP())
             {
                 typePhoneString = typePhoneStringJP;
-                if (!type.Equals(""))
+                if (!type.Equals("") && Array.IndexOf(typePhoneStringJP, type) < 0)
                 {
-                    // In Japanese UI the incoming label is English and is mapped to its Japanese
-                    // equivalent first; an unknown non-empty label gives index -1 and throws.
+                    // In Japanese UI an English label is mapped to its Japanese equivalent first and
+                    // a Japanese one, as parserData gives, is kept; an unknown label throws.
                     type = typePhoneStringJP[Array.IndexOf(typePhoneStringDefault, type)];
                 }
             }
@@ -350,6 +350,12 @@ namespace zetaEspIO
                 {
                     List<byte> record = new List<byte>();
                     string dataString = rowData[j].ToString();
+                    // Name, kana and memo hold at most 244 Shift-JIS bytes, what one packet carries
+                    // (244 + 3 + 8 = 255 fits the length bytes); longer text is cut by whole chars.
+                    while ((j < 3 || j == 15) && System.Text.Encoding.GetEncoding("shift-jis").GetByteCount(dataString) > 244)
+                    {
+                        dataString = dataString.Substring(0, dataString.Length - 1);
+                    }
 
                     byte dataType = 0x00;
                     byte dataSubType = 0x00;
