@@ -569,13 +569,14 @@ namespace Zeta_user_wpf
                                 {
                                     // The selected Japanese label is mapped to its English type
                                     // through MainWindow's TypePhoneJap and TypePhoneEng, which
-                                    // must list the types in the same order.
-                                    setType(i + 1, MainWindow.TypePhoneEng[MainWindow.TypePhoneJap.IndexOf(((ComboBox)listCboBox[i]).SelectedItem.ToString())].ToString());
+                                    // must list the types in the same order. A box with no
+                                    // selection saves no type, as in English.
+                                    setType(i + 1, ((ComboBox)listCboBox[i]).SelectedItem == null ? "" : MainWindow.TypePhoneEng[MainWindow.TypePhoneJap.IndexOf(((ComboBox)listCboBox[i]).SelectedItem.ToString())].ToString());
 
                                 }
                                 else
                                 {
-                                    setType((i + 1), ((ComboBox)this.listCboBox[i]).SelectedItem.ToString());
+                                    setType((i + 1), Convert.ToString(((ComboBox)this.listCboBox[i]).SelectedItem));
                                 }
 
                                 setNum((i + 1), ((TextBox)listTxtBox[i]).Text);
