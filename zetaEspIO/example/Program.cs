@@ -1,5 +1,5 @@
 // zetaespio's example: writes the entries given to the device's phone book, then reads it back.
-// dotnet run --project 002_zetaEspIO/example -- PORT [entry ...], each entry "Name,Kana,Number,Type"
+// dotnet run --project zetaEspIO/example -- PORT [entry ...], each entry "Name,Kana,Number,Type"
 using System;
 using System.Collections;
 using System.Text;
