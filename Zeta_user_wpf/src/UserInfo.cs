@@ -1,32 +1,6 @@
-using System;
-
-
-
-
 using System.ComponentModel;
-
-
-
-
 using System.Runtime.CompilerServices;
-
-
-
-using System.Windows;
-
-using System.Windows.Controls;
-
-
-
-using Microsoft.Win32;
-
-
-using CsvHelper;
-
 using CsvHelper.Configuration;
-
-
-
 
 namespace Zeta_user_wpf
 {
@@ -387,18 +361,5 @@ class UserInfoMap : CsvHelper.Configuration.ClassMap<UserInfo>
         Map(m => m.Group).Name("Group");
         Map(m => m.Secret).Name("Secret");
     }
-}
-public partial class Window1 : Window
-{
-    /// <summary>
-    /// InitializeComponent loads the markup in about.xaml, whose x:Class names this type.
-    /// </summary>
-    public Window1()
-    {
-        InitializeComponent();
-    }
-}
-public partial class App : Application
-{
 }
 }

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Zeta_user_wpf
+{
+    public partial class App : Application
+    {
+    }
+}
