@@ -304,12 +304,12 @@ namespace zetaEspIO
         {
             List<byte> packData = new List<byte>();
             byte date = 0x20;
-            byte diviceInfo = 0x01;
+            byte deviceInfo = 0x01;
 
             packData.Add(date);
-            packData.Add(diviceInfo);
+            packData.Add(deviceInfo);
             packData.Add((byte)time.Length);
-            // Each digit is one byte in single-byte encodings, so the length byte at line 204
+            // Each digit is one byte in single-byte encodings, so the length byte added before them
             // matches the bytes added.
             foreach (byte b in System.Text.Encoding.Default.GetBytes(time))
             {
@@ -319,7 +319,7 @@ namespace zetaEspIO
             // The length byte is the item length (3 header bytes plus the time) plus 8 header
             // bytes. The time is expected to be 14 digits in the yyyyMMddhhmmss format, giving 3 +
             // 14 + 8 = 25.
-            dataString += ((char)(packData.ToArray().Length+8)).ToString();
+            dataString += (char)(packData.Count + 8);
             dataString += "ABIT";
             dataString += (char)(0x10);
             dataString += (char)(0x00);
@@ -340,13 +340,13 @@ namespace zetaEspIO
             ArrayList packDatas = new ArrayList();
             string[] sendingData ;
 
-            int p = 0;
-            for (int i = 0; i < rowDatas.ToArray().Length; i++)
+            int packetCount = 0;
+            for (int i = 0; i < rowDatas.Count; i++)
             {
-                ArrayList rowData = (ArrayList)rowDatas.ToArray()[i];
+                ArrayList rowData = (ArrayList)rowDatas[i];
                 ArrayList records = new ArrayList();
                 List<byte> phoneRecord = new List<byte>();
-                for (int j = 1; j < rowData.ToArray().Length; j++)
+                for (int j = 1; j < rowData.Count; j++)
                 {
                     List<byte> record = new List<byte>();
                     string dataString = rowData[j].ToString();
@@ -407,7 +407,7 @@ namespace zetaEspIO
                         case 3:
                             {
                                 dataType = 0x01;
-                                dataSubType = convertTypeStringtoByte(((ArrayList)rowDatas.ToArray()[i])[j+1].ToString());
+                                dataSubType = convertTypeStringtoByte(rowData[j + 1].ToString());
                                 // The leading zero byte makes an empty number one char long; the
                                 // length > 1 tests below then drop empty numbers.
                                 dataString = '\0' + dataString;//add first byte zero
@@ -416,35 +416,35 @@ namespace zetaEspIO
                         case 5:
                             {
                                 dataType = 0x01;
-                                dataSubType = convertTypeStringtoByte(((ArrayList)rowDatas.ToArray()[i])[j + 1].ToString());
+                                dataSubType = convertTypeStringtoByte(rowData[j + 1].ToString());
                                 dataString = '\0' + dataString;//add first byte zero
                                 break;
                             }
                         case 7:
                             {
                                 dataType = 0x01;
-                                dataSubType = convertTypeStringtoByte(((ArrayList)rowDatas.ToArray()[i])[j + 1].ToString());
+                                dataSubType = convertTypeStringtoByte(rowData[j + 1].ToString());
                                 dataString = '\0' + dataString;//add first byte zero
                                 break;
                             }
                         case 9:
                             {
                                 dataType = 0x01;
-                                dataSubType = convertTypeStringtoByte(((ArrayList)rowDatas.ToArray()[i])[j + 1].ToString());
+                                dataSubType = convertTypeStringtoByte(rowData[j + 1].ToString());
                                 dataString = '\0' + dataString;//add first byte zero
                                 break;
                             }
                         case 11:
                             {
                                 dataType = 0x01;
-                                dataSubType = convertTypeStringtoByte(((ArrayList)rowDatas.ToArray()[i])[j + 1].ToString());
+                                dataSubType = convertTypeStringtoByte(rowData[j + 1].ToString());
                                 dataString = '\0' + dataString;//add first byte zero
                                 break;
                             }
                         case 13:
                             {
                                 dataType = 0x01;
-                                dataSubType = convertTypeStringtoByte(((ArrayList)rowDatas.ToArray()[i])[j + 1].ToString());
+                                dataSubType = convertTypeStringtoByte(rowData[j + 1].ToString());
                                 dataString = '\0' + dataString;//add first byte zero
                                 break;
                             }
@@ -462,33 +462,33 @@ namespace zetaEspIO
                             }
                         case 16:
                             {
-                                dataType = (byte)0x00;
-                                dataSubType = (byte)0x01;
+                                dataType = 0x00;
+                                dataSubType = 0x01;
                                 newData = "";
-                                // The group flag is read from column j+1 and the schedule from
+                                // The secret flag is read from column j+1 and the schedule from
                                 // column j+2; both must be boxed ints or the cast throws. Columns
                                 // 17 and 18 are skipped in the loop for this reason.
-                                int group =((int)((ArrayList)rowDatas.ToArray()[i])[j+1]);
-                                int data;
+                                int secret = (int)rowData[j + 1];
+                                int group;
                                 // This literal stands for no value and is encoded as 0; any other
                                 // text must parse as an integer or Int32.Parse throws.
                                 if ("なし".Equals(dataString))
                                 {
-                                    data = 0;
+                                    group = 0;
                                 }
                                 else
                                 {
-                                     data = Int32.Parse(dataString);
+                                     group = Int32.Parse(dataString);
                                 }
-                                int schedule = ((int)((ArrayList)rowDatas.ToArray()[i])[j + 2]);
-                                // Layout: group in bit 7 and above, data in bits 2 to 6 (masked to
-                                // five bits), schedule in bits 0 to 1. For example group 1, data
-                                // 3, schedule 2 gives 128 | 12 | 2 = 142. parserData and readGroup
+                                int schedule = (int)rowData[j + 2];
+                                // Layout: secret in bit 7 and above, group in bits 2 to 6 (masked
+                                // to five bits), schedule in bits 0 to 1. For example secret 1,
+                                // group 3, schedule 2 gives 128 | 12 | 2 = 142. parserData and readGroup
                                 // split it back the same way.
-                                group <<= 7;
-                                group |= ((data<<2)&0x7C);
-                                group |= schedule;
-                                newData += (char)group;
+                                secret <<= 7;
+                                secret |= ((group<<2)&0x7C);
+                                secret |= schedule;
+                                newData += (char)secret;
                                 dataString = newData;
                                 break;
                             }
@@ -536,18 +536,18 @@ namespace zetaEspIO
                 int maxPacketLength = 247; //max packet length can set 
                 List<byte>[] packetData = new List<byte>[4];//fix packet(data unit is 4)  4 * 247 bytes
 
-                foreach (List<byte> ratecord in records)
+                foreach (List<byte> record in records)
                 {
                     for (int k = 0; k < 4; k++)
                     {
                         if (packetData[k] == null)
                         {
-                            packetData[k] = ratecord;
+                            packetData[k] = record;
                             break;
                         }
-                        else if (packetData[k].ToArray().Length + ratecord.ToArray().Length < maxPacketLength)
+                        else if (packetData[k].Count + record.Count < maxPacketLength)
                         {
-                            packetData[k].AddRange(ratecord);
+                            packetData[k].AddRange(record);
                             break;
                         }
                     }
@@ -558,28 +558,28 @@ namespace zetaEspIO
                     if (r != null)
                     {
                         records.Add(r);
-                        p++;
+                        packetCount++;
                     }
                 }
-                for (int u = 0; u < records.ToArray().Length; u++)
+                for (int u = 0; u < records.Count; u++)
                 {
-                    string potData = "";
+                    string packetLine = "";
                     // The length byte is the payload length plus 8: four "ABIT" bytes, three fixed
                     // bytes and the flag byte. It is held in one char, so values above 255 become
                     // 999+ and no longer encode as three digits.
-                    potData += (char)((records[u] as List<byte>).ToArray().Length + 8);
-                    potData += "ABIT";
-                    potData += (char)(0x10);
-                    potData += (char)(0x00);
-                    potData += (char)(0x08);
+                    packetLine += (char)((records[u] as List<byte>).Count + 8);
+                    packetLine += "ABIT";
+                    packetLine += (char)(0x10);
+                    packetLine += (char)(0x00);
+                    packetLine += (char)(0x08);
 
                     char DataNum = '0';
                     char DataTailFlag = '0';
                     char PacketEndFlag = '0';
-                    // DataNum alternates from packet to packet across all rows, because p counts
-                    // every packet built so far. The first packet of the whole call gets 1, the
+                    // DataNum alternates from packet to packet across all rows, because packetCount
+                    // counts every packet built so far. The first packet of the whole call gets 1, the
                     // second gets 0, and so on.
-                    if (((p - records.ToArray().Length + u + 1) % 2) == 0)
+                    if (((packetCount - records.Count + u + 1) % 2) == 0)
                     {
                         DataNum = '0';
                     }
@@ -587,7 +587,7 @@ namespace zetaEspIO
                     {
                         DataNum = '1';
                     }
-                    if (u == records.ToArray().Length - 1)
+                    if (u == records.Count - 1)
                     {
                         DataTailFlag = '1';
                     }
@@ -597,7 +597,7 @@ namespace zetaEspIO
                     }
                     // Only the final packet of the final row carries the end flag;
                     // checkEndSequence tests for that bit on replies.
-                    if (u == records.ToArray().Length - 1 && (i == (rowDatas.ToArray().Length - 1)))
+                    if (u == records.Count - 1 && (i == (rowDatas.Count - 1)))
                     {
                         PacketEndFlag = '1';
                     }
@@ -609,14 +609,14 @@ namespace zetaEspIO
                     // example "011" gives 3, meaning the last packet of the last row.
                     char PacketFlag = (char)Convert.ToInt32(DataNum.ToString() + DataTailFlag.ToString() + PacketEndFlag.ToString(), 2);
 
-                    potData += PacketFlag.ToString();
-                    foreach (byte b in (records[u] as List<byte>).ToArray())
+                    packetLine += PacketFlag;
+                    foreach (byte b in records[u] as List<byte>)
                     {
-                        potData += (char)b;
+                        packetLine += (char)b;
                     }
-                    potData = endcodeData(potData);
-                    potData = "<1:1:" + potData + "H>\r\n";
-                    packDatas.Add(potData);
+                    packetLine = endcodeData(packetLine);
+                    packetLine = "<1:1:" + packetLine + "H>\r\n";
+                    packDatas.Add(packetLine);
                 }
             }
             sendingData = packDatas.ToArray(typeof(string)) as string[];
@@ -631,19 +631,11 @@ namespace zetaEspIO
         {
             data = decodeData(data);
             int index = 5;
-            // The size byte counts the payload plus 8 header bytes, so after line 491 dataSize is
-            // the number of item bytes.
+            // The size byte counts the payload plus 8 header bytes, so once the 8 are taken off
+            // below dataSize is the number of item bytes.
             int dataSize = data[index];
-            string abit = (data[index + 1] + "" + data[index + 2] + "" + data[index + 3] + "" + data[index + 4]).ToString();
-            int commandA = data[index + 5] >> 7 & 1;
-            int commandB = data[index + 6] >> 7 & 1;
-            int commandC = data[index + 7] >> 7 & 1;
-            int commandD = data[index + 8] >> 7 & 1;
-            // enalble, comand and datanum all read bit 1 of the flag byte; only enalble is
-            // returned.
-            int enalble = data[index + 8] >> 1 & 1;
-            int comand = data[index + 8] >> 1 & 1;
-            int datanum = data[index + 8] >> 1 & 1;
+            // Bit 1 of the flag byte.
+            int dataTailFlag = data[index + 8] >> 1 & 1;
             int indexData = index + 9;
             dataSize -= 8; // minus command+length+info
             // Result slots: 0 is unused, 1 is the name, 2 is the kana, 3 to 14 hold phone number
@@ -661,11 +653,11 @@ namespace zetaEspIO
             {
                 int numberType = data[indexData] & 0xf;
                 int subnumberType = data[indexData + 1] & 0xf;
-                int indexNumber = data[indexData + 2];
-                string name = "";
-                for (int i = 0; i < indexNumber; i++)
+                int itemLength = data[indexData + 2];
+                string itemData = "";
+                for (int i = 0; i < itemLength; i++)
                 {
-                    name += (char)data[indexData + 3 + i];
+                    itemData += (char)data[indexData + 3 + i];
                 }
                 string record_String = "";
                 switch (numberType)
@@ -677,11 +669,11 @@ namespace zetaEspIO
                                 case 1:
                                     {
                                         // These are the same bit fields packData writes in case
-                                        // 16: bits 2 to 6 are the data, bit 7 is the group, bits 0
-                                        // to 1 are the interval.
-                                        record[16] = (name[0] >> 2) & 0x1F;
-                                        record[17] = (name[0]) >> 7;  //group
-                                        record[18] = name[0] & 3;//interval
+                                        // 16: bits 2 to 6 are the group, bit 7 is the secret flag,
+                                        // bits 0 to 1 are the interval.
+                                        record[16] = (itemData[0] >> 2) & 0x1F;
+                                        record[17] = itemData[0] >> 7;  //secret
+                                        record[18] = itemData[0] & 3;//interval
                                         break;
                                     }
                                 case 2:
@@ -719,9 +711,9 @@ namespace zetaEspIO
                                 case 1:
                                     {//name zone
                                         List<byte> textToByte = new List<byte>();
-                                        for (int i = 0; i< name.Length; i++)
+                                        for (int i = 0; i< itemData.Length; i++)
                                         {
-                                            textToByte.Add((byte)name[i]);
+                                            textToByte.Add((byte)itemData[i]);
                                         }
                                         record_String = System.Text.Encoding.GetEncoding("shift-jis").GetString(textToByte.ToArray());
                                         record[1] = record_String;
@@ -732,9 +724,9 @@ namespace zetaEspIO
 
                                         //kana zone
                                         List<byte> textToByte = new List<byte>();
-                                        for (int i = 0; i < name.Length; i++)
+                                        for (int i = 0; i < itemData.Length; i++)
                                         {
-                                            textToByte.Add((byte)name[i]);
+                                            textToByte.Add((byte)itemData[i]);
                                         }
                                         record_String = System.Text.Encoding.GetEncoding("shift-jis").GetString(textToByte.ToArray());
                                         record[2] = record_String;
@@ -748,9 +740,9 @@ namespace zetaEspIO
                                     {
                                         // Starts at 1 to skip the leading zero byte that packData
                                         // prepends to numbers.
-                                        for (int i = 1; i < name.Length; i++)
+                                        for (int i = 1; i < itemData.Length; i++)
                                         {
-                                            record_String += name[i];
+                                            record_String += itemData[i];
                                         }
                                         // Numbers fill the slot pairs in arrival order, two slots
                                         // each, so more than six numbers overflow the 19-slot
@@ -763,9 +755,9 @@ namespace zetaEspIO
                                 case 8:
                                     {
                                         List<byte> textToByte = new List<byte>();
-                                        for (int i = 0; i < name.Length; i++)
+                                        for (int i = 0; i < itemData.Length; i++)
                                         {
-                                            textToByte.Add((byte)name[i]);
+                                            textToByte.Add((byte)itemData[i]);
                                         }
                                         record_String = System.Text.Encoding.GetEncoding("shift-jis").GetString(textToByte.ToArray());
                                         //memo zone
@@ -882,10 +874,10 @@ namespace zetaEspIO
 
 
 
-                dataSize = dataSize - (3 + indexNumber);
-                indexData = indexData + (3 + indexNumber);
+                dataSize = dataSize - (3 + itemLength);
+                indexData = indexData + (3 + itemLength);
             }
-            return new ArrayList() { record, enalble };//return 
+            return new ArrayList() { record, dataTailFlag };//return 
         }
     /// <summary>
     /// start input data from after data Length
@@ -916,17 +908,17 @@ namespace zetaEspIO
     private int[] readGroup(string data)
     {
         List<int> record = new List<int>();
-        int A = 0;
-        int B = 0;
-        int C = 0;
+        int secret = 0;
+        int group = 0;
+        int interval = 0;
 
         // Same split as packData case 16: bit 7, bits 2 to 6, bits 0 to 1.
-        A = (data[0] >> 7);
-        B = ((data[0] & 0x7F) >> 2);
-        C = data[0] & 3;
-        record.Add(A);
-        record.Add(B);
-        record.Add(C);
+        secret = (data[0] >> 7);
+        group = ((data[0] & 0x7F) >> 2);
+        interval = data[0] & 3;
+        record.Add(secret);
+        record.Add(group);
+        record.Add(interval);
         return record.ToArray();
     }
 
