@@ -571,15 +571,15 @@ namespace Zeta_user_wpf
                                     // through MainWindow's TypePhoneJap and TypePhoneEng, which
                                     // must list the types in the same order. A box with no
                                     // selection saves no type, as in English.
-                                    setType(i + 1, ((ComboBox)listCboBox[i]).SelectedItem == null ? "" : MainWindow.TypePhoneEng[MainWindow.TypePhoneJap.IndexOf(((ComboBox)listCboBox[i]).SelectedItem.ToString())].ToString());
+                                    setType(i + 1, listCboBox[i].SelectedItem == null ? "" : MainWindow.TypePhoneEng[MainWindow.TypePhoneJap.IndexOf(listCboBox[i].SelectedItem.ToString())]);
 
                                 }
                                 else
                                 {
-                                    setType((i + 1), Convert.ToString(((ComboBox)this.listCboBox[i]).SelectedItem));
+                                    setType(i + 1, Convert.ToString(listCboBox[i].SelectedItem));
                                 }
 
-                                setNum((i + 1), ((TextBox)listTxtBox[i]).Text);
+                                setNum(i + 1, listTxtBox[i].Text);
 
                             }
                             else if (i > numberOfPhone - 1)
